@@ -1,0 +1,50 @@
+using System.CodeDom.Compiler;
+using Ixtetor.AIManagement.McpServers;
+using Ixtetor.Vcp.Mapperly;
+
+namespace Ixtetor.AIManagement.Web;
+
+public class McpServerDetailDtoToMcpServerUpdateInputMapper : MapperBase<global::Ixtetor.AIManagement.McpServers.McpServerDetailDto, global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput>
+{
+    [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
+    public override global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput Map(global::Ixtetor.AIManagement.McpServers.McpServerDetailDto source)
+    {
+        var destination = new global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput();
+        destination.Name = ((McpServerDto)source).Name;
+        destination.DisplayName = ((McpServerDto)source).DisplayName;
+        destination.Description = ((McpServerDto)source).Description;
+        destination.TransportType = ((McpServerDto)source).TransportType;
+        destination.IsActive = ((McpServerDto)source).IsActive;
+        destination.Command = source.Command;
+        destination.Arguments = source.Arguments;
+        destination.WorkingDirectory = source.WorkingDirectory;
+        destination.EnvironmentVariables = source.EnvironmentVariables;
+        destination.Endpoint = source.Endpoint;
+        destination.Headers = source.Headers;
+        destination.AuthType = source.AuthType;
+        destination.ApiKey = source.ApiKey;
+        destination.CustomAuthHeaderName = source.CustomAuthHeaderName;
+        destination.CustomAuthHeaderValue = source.CustomAuthHeaderValue;
+        return destination;
+    }
+
+    [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
+    public override void Map(global::Ixtetor.AIManagement.McpServers.McpServerDetailDto source, global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput destination)
+    {
+        destination.Name = ((McpServerDto)source).Name;
+        destination.DisplayName = ((McpServerDto)source).DisplayName;
+        destination.Description = ((McpServerDto)source).Description;
+        destination.TransportType = ((McpServerDto)source).TransportType;
+        destination.IsActive = ((McpServerDto)source).IsActive;
+        destination.Command = source.Command;
+        destination.Arguments = source.Arguments;
+        destination.WorkingDirectory = source.WorkingDirectory;
+        destination.EnvironmentVariables = source.EnvironmentVariables;
+        destination.Endpoint = source.Endpoint;
+        destination.Headers = source.Headers;
+        destination.AuthType = source.AuthType;
+        destination.ApiKey = source.ApiKey;
+        destination.CustomAuthHeaderName = source.CustomAuthHeaderName;
+        destination.CustomAuthHeaderValue = source.CustomAuthHeaderValue;
+    }
+}
