@@ -81,6 +81,12 @@ public class AIManagementWebModule : VcpModule
             options.Conventions.AuthorizePage("/AIManagement/Workspaces/EditModal", "AIManagement.Workspaces.Update");
             options.Conventions.AuthorizePage("/AIManagement/Workspaces/Playground", "AIManagement.Workspaces.Playground");
             options.Conventions.AuthorizePage("/AIManagement/Chat/Index", "AIManagement.Workspaces.Playground");
+            options.Conventions.AuthorizePage("/AIManagement/Workspaces/SelectMcpServerModal", "AIManagement.Workspaces.Update");
+            options.Conventions.AuthorizePage("/AIManagement/WorkspaceDataSources/Index", "AIManagement.Workspaces");
+            options.Conventions.AuthorizePage("/AIManagement/WorkspaceDataSources/UploadModal", "AIManagement.WorkspaceDataSources.Create");
+            options.Conventions.AuthorizePage("/AIManagement/McpServers/AvailableToolsModal", "AIManagement.McpServers");
+            // The Playground link /AIManagement/Workspaces/{name} is the Chat page under a second address.
+            options.Conventions.AddPageRoute("/AIManagement/Chat/Index", "AIManagement/Workspaces/{WorkspaceName}");
 
             options.Conventions.AuthorizePage(
                  "/AIManagement/McpServers/Index",

@@ -1,11 +1,13 @@
 using System;
 using Microsoft.AspNetCore.Mvc;
-using Ixtetor.Vcp.AspNetCore.Mvc.UI.RazorPages;
 
 namespace Ixtetor.AIManagement.Web.Pages.AIManagement.McpServers
 {
-    public class AvailableToolsModalModel : VcpPageModel
+    public partial class AvailableToolsModalModel
     {
+        /// <summary>
+        /// SupportsGet binds the server id from the query so the modal's view can use it on GET.
+        /// </summary>
         [BindProperty(SupportsGet = true)]
         public Guid Id { get; set; }
     }

@@ -7,20 +7,17 @@ using Microsoft.Extensions.Localization;
 
 namespace Ixtetor.AIManagement.Web.Pages.AIManagement.McpServers;
 
-public class CreateModalModel : AIManagementPageModel
+public partial class CreateModalModel : AIManagementPageModel
 {
     [BindProperty(SupportsGet = true)]
     public string? CallName { get; set; }
 
     public IStringLocalizer<AIManagementResource> L { get; }
 
-    [BindProperty]
-    public McpServerCreateDto McpServer { get; set; }
-
-    public CreateModalModel(IStringLocalizer<AIManagementResource> l)
+    public CreateModalModel(IStringLocalizer<AIManagementResource> l, IMcpServerAppService appService)
     {
         L = l;
-        McpServer = null!;
+        _mcpServerAppService = appService;
     }
 
     public async Task OnGetAsync()
@@ -31,7 +28,7 @@ public class CreateModalModel : AIManagementPageModel
     {
         ValidateModel();
 
-        await McpServersAppService.CreateAsync(ObjectMapper.Map<McpServerCreateDto, McpServerCreateUpdateDto>(McpServer));
+        await _mcpServerAppService.CreateAsync(McpServer);
 
         return NoContent();
     }

@@ -9,13 +9,19 @@ public class EditModalModel(IMcpServerAppService appService) : AIManagementPageM
 {
     private readonly IMcpServerAppService _mcpServerAppService = appService;
 
+    /// <summary>
+    /// Bound on GET too; the hidden field posts it back.
+    /// </summary>
     [BindProperty(SupportsGet = true)]
     public Guid Id { get; set; }
 
     public McpServerDetailDto McpServerDetail { get; set; }
 
+    /// <summary>
+    /// Bound only on POST; assign before rendering, since the markup dereferences it.
+    /// </summary>
     [BindProperty]
-    public McpServerUpdateInput McpServer { get; set; }
+    public McpServerUpdateInput McpServer { get; set; } = null!;
 
     public async Task OnGetAsync()
     {

@@ -5,23 +5,16 @@ using System.Threading.Tasks;
 using Ixtetor.AIManagement.McpServers;
 using Ixtetor.AIManagement.Workspaces;
 using Microsoft.AspNetCore.Mvc;
-using Ixtetor.Vcp.AspNetCore.Mvc.UI.RazorPages;
 
 namespace Ixtetor.AIManagement.Web.Pages.AIManagement.Workspaces;
 
 /// <summary>
 /// Page model for the "Select MCP Server" popup modal.
 /// </summary>
-public class SelectMcpServerModalModel : VcpPageModel
+public partial class SelectMcpServerModalModel
 {
     [BindProperty(SupportsGet = true)]
     public Guid WorkspaceId { get; set; }
-
-    /// <summary>
-    /// All active MCP servers that are NOT already connected to this workspace.
-    /// Populated in OnGetAsync.
-    /// </summary>
-    public List<McpServerDto> AvailableMcpServers { get; set; } = new();
 
     /// <summary>
     /// Exposed as protected virtual-friendly properties so subclasses overriding OnGetAsync can

@@ -1,0 +1,127 @@
+// Stand-in for the Vcp framework's core: application info, DTO bases, the exceptions that become
+// 400 and 404 answers, remote stream content and JSON-file localization of a resource type.
+using System.Collections.Concurrent;
+using System.Reflection;
+using System.Text.Json;
+using Microsoft.Extensions.Localization;
+
+namespace Ixtetor.Vcp
+{
+    public interface IApplicationInfoAccessor
+    {
+        string? ApplicationName { get; }
+    }
+
+    public class ApplicationInfoAccessor(Microsoft.Extensions.Hosting.IHostEnvironment environment) : IApplicationInfoAccessor
+    {
+        public string? ApplicationName => environment.ApplicationName;
+    }
+
+    public static class VcpStringExtensions
+    {
+        public static bool IsNullOrEmpty(this string? value) => string.IsNullOrEmpty(value);
+    }
+
+    /// <summary>A message meant for the user: answered with 400 and the message.</summary>
+    public class UserFriendlyException(string message) : Exception(message);
+
+    public class EntityNotFoundException(Type entityType, object? id)
+        : Exception($"There is no {entityType.Name} with the key {id}.");
+}
+
+namespace Ixtetor.Vcp.Validation
+{
+    public class VcpValidationException(IEnumerable<string> errors)
+        : Exception(string.Join(" ", errors));
+}
+
+namespace Ixtetor.Vcp.Application.Dtos
+{
+    public class EntityDto<TKey>
+    {
+        public TKey Id { get; set; } = default!;
+    }
+
+    public class PagedResultRequestDto
+    {
+        public int SkipCount { get; set; }
+        public int MaxResultCount { get; set; } = 1000;
+    }
+
+    public class PagedResultDto<T>(long totalCount, IReadOnlyList<T> items)
+    {
+        public long TotalCount { get; } = totalCount;
+        public IReadOnlyList<T> Items { get; } = items;
+    }
+}
+
+namespace Ixtetor.Vcp.Content
+{
+    public interface IRemoteStreamContent : IDisposable
+    {
+        string? FileName { get; }
+        string ContentType { get; }
+        long? ContentLength { get; }
+        Stream GetStream();
+    }
+
+    public class RemoteStreamContent(Stream stream, string? fileName, string contentType, long? length, bool disposeStream) : IRemoteStreamContent
+    {
+        public string? FileName { get; } = fileName;
+        public string ContentType { get; } = contentType;
+        public long? ContentLength { get; } = length;
+        public Stream GetStream() => stream;
+        public void Dispose()
+        {
+            if (disposeStream) stream.Dispose();
+        }
+    }
+}
+
+namespace Ixtetor.Vcp.Localization
+{
+    public interface ILocalizableString
+    {
+        LocalizedString Localize(IStringLocalizerFactory factory);
+    }
+
+    public class LocalizableString(Type resourceType, string name) : ILocalizableString
+    {
+        public static LocalizableString Create<TResource>(string name) => new(typeof(TResource), name);
+        public LocalizedString Localize(IStringLocalizerFactory factory) => factory.Create(resourceType)[name];
+    }
+
+    /// <summary>Resources by the name that scripts ask them by.</summary>
+    public class VcpLocalizationOptions
+    {
+        public Dictionary<string, Type> Resources { get; } = new();
+    }
+
+    /// <summary>
+    /// Reads a resource's texts from the JSON object embedded beside its type
+    /// (Namespace.TypeName.json); a missing key answers with the key itself.
+    /// </summary>
+    public class JsonStringLocalizerFactory : IStringLocalizerFactory
+    {
+        private readonly ConcurrentDictionary<Type, JsonStringLocalizer> _localizers = new();
+
+        public IStringLocalizer Create(Type resourceSource) => _localizers.GetOrAdd(resourceSource, type =>
+        {
+            using var stream = type.Assembly.GetManifestResourceStream(type.FullName + ".json");
+            return new JsonStringLocalizer(stream == null ? new() : JsonSerializer.Deserialize<Dictionary<string, string>>(stream)!);
+        });
+
+        public IStringLocalizer Create(string baseName, string location) => new JsonStringLocalizer(new());
+    }
+
+    public class JsonStringLocalizer(Dictionary<string, string> texts) : IStringLocalizer
+    {
+        public LocalizedString this[string name] =>
+            texts.TryGetValue(name, out var text) ? new(name, text) : new(name, name, resourceNotFound: true);
+
+        public LocalizedString this[string name, params object[] arguments] =>
+            new(name, string.Format(this[name].Value, arguments), this[name].ResourceNotFound);
+
+        public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => texts.Select(t => new LocalizedString(t.Key, t.Value));
+    }
+}
