@@ -17,6 +17,5 @@ public class AIManagementDbContext(DbContextOptions<AIManagementDbContext> optio
     {
         modelBuilder.Entity<Workspace>().HasIndex(w => w.Name).IsUnique();
         modelBuilder.Entity<WorkspaceMcpServer>().HasKey(c => new { c.WorkspaceId, c.McpServerId });
-        modelBuilder.Entity<WorkspaceMcpServer>().HasOne<McpServer>().WithMany().HasForeignKey(c => c.McpServerId);
     }
 }

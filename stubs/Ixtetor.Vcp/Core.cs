@@ -1,7 +1,6 @@
 // Stand-in for the Vcp framework's core: application info, DTO bases, the exceptions that become
-// 400 and 404 answers, remote stream content and JSON-file localization of a resource type.
+// 400 and 404 answers, remote stream content and the JSON texts of a localization resource.
 using System.Collections.Concurrent;
-using System.Reflection;
 using System.Text.Json;
 using Microsoft.Extensions.Localization;
 
@@ -22,17 +21,15 @@ namespace Ixtetor.Vcp
         public static bool IsNullOrEmpty(this string? value) => string.IsNullOrEmpty(value);
     }
 
-    /// <summary>A message meant for the user: answered with 400 and the message.</summary>
+    /// <summary>A message meant for the user.</summary>
     public class UserFriendlyException(string message) : Exception(message);
 
-    public class EntityNotFoundException(Type entityType, object? id)
-        : Exception($"There is no {entityType.Name} with the key {id}.");
+    public class EntityNotFoundException(Type entityType, object? id) : Exception($"There is no {entityType.Name} {id}.");
 }
 
 namespace Ixtetor.Vcp.Validation
 {
-    public class VcpValidationException(IEnumerable<string> errors)
-        : Exception(string.Join(" ", errors));
+    public class VcpValidationException(IEnumerable<string> errors) : Exception(string.Join(" ", errors));
 }
 
 namespace Ixtetor.Vcp.Application.Dtos
@@ -61,7 +58,6 @@ namespace Ixtetor.Vcp.Content
     {
         string? FileName { get; }
         string ContentType { get; }
-        long? ContentLength { get; }
         Stream GetStream();
     }
 
@@ -71,6 +67,7 @@ namespace Ixtetor.Vcp.Content
         public string ContentType { get; } = contentType;
         public long? ContentLength { get; } = length;
         public Stream GetStream() => stream;
+
         public void Dispose()
         {
             if (disposeStream) stream.Dispose();
@@ -91,16 +88,13 @@ namespace Ixtetor.Vcp.Localization
         public LocalizedString Localize(IStringLocalizerFactory factory) => factory.Create(resourceType)[name];
     }
 
-    /// <summary>Resources by the name that scripts ask them by.</summary>
+    /// <summary>The resources whose texts scripts read, by name.</summary>
     public class VcpLocalizationOptions
     {
         public Dictionary<string, Type> Resources { get; } = new();
     }
 
-    /// <summary>
-    /// Reads a resource's texts from the JSON object embedded beside its type
-    /// (Namespace.TypeName.json); a missing key answers with the key itself.
-    /// </summary>
+    /// <summary>A resource's texts are the JSON object embedded beside its type (Namespace.Type.json); a missing key is its own text.</summary>
     public class JsonStringLocalizerFactory : IStringLocalizerFactory
     {
         private readonly ConcurrentDictionary<Type, JsonStringLocalizer> _localizers = new();
@@ -116,11 +110,9 @@ namespace Ixtetor.Vcp.Localization
 
     public class JsonStringLocalizer(Dictionary<string, string> texts) : IStringLocalizer
     {
-        public LocalizedString this[string name] =>
-            texts.TryGetValue(name, out var text) ? new(name, text) : new(name, name, resourceNotFound: true);
+        public LocalizedString this[string name] => texts.TryGetValue(name, out var text) ? new(name, text) : new(name, name, true);
 
-        public LocalizedString this[string name, params object[] arguments] =>
-            new(name, string.Format(this[name].Value, arguments), this[name].ResourceNotFound);
+        public LocalizedString this[string name, params object[] arguments] => new(name, string.Format(this[name], arguments));
 
         public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => texts.Select(t => new LocalizedString(t.Key, t.Value));
     }

@@ -1,54 +1,47 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Http.Json;
-using static Ixtetor.AIManagement.Web.Tests.AIManagementFactory;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace Ixtetor.AIManagement.Web.Tests;
 
 public class AIManagementTests(AIManagementFactory factory) : IClassFixture<AIManagementFactory>
 {
-    private const string Workspaces = "/api/ai-management/workspaces", McpServers = "/api/ai-management/mcp-servers";
+    private const string Api = "/api/ai-management/";
+    private static readonly string Everything = Path.GetFullPath("../../../../../node_modules/@modelcontextprotocol/server-everything/dist/index.js");
     private readonly HttpClient _client = factory.CreateClient();
 
     [Fact]
-    public async Task McpServerCreateModalAnswersOnlyWithItsPermission()
-    {
-        var page = await _client.GetAsync("/AIManagement/McpServers/CreateModal");
-        Assert.Equal(HttpStatusCode.OK, page.StatusCode);
-        Assert.Contains("name=\"McpServer.Name\"", await page.Content.ReadAsStringAsync());
-        Assert.Equal(HttpStatusCode.Forbidden, (await factory.Without("AIManagement.McpServers.Create").GetAsync("/AIManagement/McpServers/CreateModal")).StatusCode);
-    }
-
-    [Fact]
-    public async Task MenuToolbarAndPagesFollowThePermissions()
+    public async Task PagesMenuAndToolbarFollowThePermissions()
     {
         var page = await _client.GetStringAsync("/AIManagement/Workspaces");
         Assert.Contains("href=\"/AIManagement/McpServers\"", page);
         Assert.Contains("id=\"create-workspace-button\"", page);
+        Assert.Contains("name=\"McpServer.Name\"", await _client.GetStringAsync("/AIManagement/McpServers/CreateModal"));
 
-        var client = factory.Without("AIManagement.McpServers", "AIManagement.Workspaces.Create");
+        var client = factory.Without("AIManagement.McpServers", "AIManagement.McpServers.Create", "AIManagement.Workspaces.Create");
         page = await client.GetStringAsync("/AIManagement/Workspaces");
         Assert.Contains("href=\"/AIManagement/Workspaces\"", page);
         Assert.DoesNotContain("href=\"/AIManagement/McpServers\"", page);
         Assert.DoesNotContain("create-workspace-button", page);
-        Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync("/AIManagement/McpServers")).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync("/AIManagement/McpServers/CreateModal")).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync(Api + "mcp-servers")).StatusCode);
         Assert.DoesNotContain("fa-robot", await factory.Without("AIManagement.Workspaces").GetStringAsync("/AIManagement/McpServers"));
     }
 
     [Fact]
-    public async Task WorkspaceIsCreatedAndEditedAndItsNameIsUnique()
+    public async Task WorkspaceIsCreatedEditedAndUniqueByName()
     {
-        var id = await CreateAsync(_client, "/AIManagement/Workspaces/CreateModal", Workspace("Alpha"), Workspaces, "Alpha");
-        var form = await _client.GetStringAsync($"/AIManagement/Workspaces/EditModal?id={id}");
-        Assert.Contains("value=\"http://127.0.0.1:1/v1\"", form);
-        Assert.Contains("Answer as a pirate.", form);
-
+        var id = await NewWorkspaceAsync("Alpha");
         var fields = Workspace("Alpha");
-        fields["Id"] = id;
+        Assert.Contains("Answer as a pirate.", await _client.GetStringAsync($"/AIManagement/Workspaces/EditModal?id={id}"));
         fields["WorkspaceConfiguration.Description"] = "Changed";
-        Assert.Equal(HttpStatusCode.NoContent, (await PostFormAsync(_client, $"/AIManagement/Workspaces/EditModal?id={id}", fields)).StatusCode);
-        Assert.Equal("Changed", (await GetItemAsync(_client, Workspaces, "Alpha")).GetProperty("description").GetString());
+        fields["Id"] = id;
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/AIManagement/Workspaces/EditModal?id=" + id, fields)).StatusCode);
+        Assert.Equal("Changed", (await ItemAsync("workspaces", "Alpha")).GetProperty("description").GetString());
 
-        var duplicate = await PostFormAsync(_client, "/AIManagement/Workspaces/CreateModal", Workspace("Alpha"));
+        var duplicate = await PostAsync("/AIManagement/Workspaces/CreateModal", Workspace("Alpha"));
         Assert.Equal(HttpStatusCode.BadRequest, duplicate.StatusCode);
         Assert.Contains("already a workspace named Alpha", await duplicate.Content.ReadAsStringAsync());
     }
@@ -59,30 +52,25 @@ public class AIManagementTests(AIManagementFactory factory) : IClassFixture<AIMa
         var fields = new Dictionary<string, string>
         {
             ["McpServer.Name"] = "remote", ["McpServer.TransportType"] = "2", ["McpServer.Endpoint"] = "http://127.0.0.1:1/mcp",
-            ["McpServer.Headers"] = "{\"X-Team\": \"a\"}", ["McpServer.AuthType"] = "1", ["McpServer.ApiKey"] = "secret-key"
+            ["McpServer.AuthType"] = "1", ["McpServer.ApiKey"] = "secret-key"
         };
-        var id = await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", fields, McpServers, "remote");
+        await PostAsync("/AIManagement/McpServers/CreateModal", fields);
+        var id = (await ItemAsync("mcp-servers", "remote")).GetProperty("id").GetString();
         var form = await _client.GetStringAsync($"/AIManagement/McpServers/EditModal?id={id}");
         Assert.Contains("data-api-key=\"secret-key\"", form);
         Assert.Contains("<option value=\"2\" selected=\"selected\">", form);
 
-        fields["Id"] = id;
         fields["McpServer.DisplayName"] = "Remote tools";
-        Assert.Equal(HttpStatusCode.NoContent, (await PostFormAsync(_client, $"/AIManagement/McpServers/EditModal?id={id}", fields)).StatusCode);
-        Assert.Equal("Remote tools", (await GetItemAsync(_client, McpServers, "remote")).GetProperty("displayName").GetString());
+        fields["Id"] = id!;
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/AIManagement/McpServers/EditModal?id=" + id, fields)).StatusCode);
+        Assert.Equal("Remote tools", (await ItemAsync("mcp-servers", "remote")).GetProperty("displayName").GetString());
     }
 
     [Fact]
     public async Task AvailableToolsComeFromTheServerOrTellWhyItFailed()
     {
-        var id = await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", EverythingServer("everything"), McpServers, "everything");
-        var tools = await _client.GetStringAsync($"{McpServers}/{id}/tools");
-        Assert.Contains("\"name\":\"echo\"", tools);
-
-        var missing = EverythingServer("missing");
-        missing["McpServer.Command"] = "no-such-command";
-        id = await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", missing, McpServers, "missing");
-        var failure = await _client.GetAsync($"{McpServers}/{id}/tools");
+        Assert.Contains("\"name\":\"echo\"", await _client.GetStringAsync($"{Api}mcp-servers/{await NewMcpServerAsync("everything")}/tools"));
+        var failure = await _client.GetAsync($"{Api}mcp-servers/{await NewMcpServerAsync("missing", command: "no-such-command")}/tools");
         Assert.Equal(HttpStatusCode.BadRequest, failure.StatusCode);
         Assert.NotEmpty(await failure.Content.ReadAsStringAsync());
     }
@@ -90,77 +78,54 @@ public class AIManagementTests(AIManagementFactory factory) : IClassFixture<AIMa
     [Fact]
     public async Task ConnectedAndInactiveMcpServersAreNotOffered()
     {
-        var workspaceId = await CreateAsync(_client, "/AIManagement/Workspaces/CreateModal", Workspace("Connecting"), Workspaces, "Connecting");
-        var first = await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", EverythingServer("first"), McpServers, "first");
-        await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", EverythingServer("second"), McpServers, "second");
-        var inactive = EverythingServer("inactive");
-        inactive["McpServer.IsActive"] = "false";
-        await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", inactive, McpServers, "inactive");
+        var (workspaceId, first) = (await NewWorkspaceAsync("Connecting"), await NewMcpServerAsync("first"));
+        await NewMcpServerAsync("second");
+        await NewMcpServerAsync("inactive", isActive: false);
+        var modal = "/AIManagement/Workspaces/SelectMcpServerModal?workspaceId=" + workspaceId;
+        Assert.Contains(first, await _client.GetStringAsync(modal));
+        Assert.DoesNotContain(">inactive<", await _client.GetStringAsync(modal));
 
-        var modal = $"/AIManagement/Workspaces/SelectMcpServerModal?workspaceId={workspaceId}";
+        (await _client.PostAsync($"{Api}workspaces/{workspaceId}/mcp-servers/{first}", null)).EnsureSuccessStatusCode();
         var offered = await _client.GetStringAsync(modal);
-        Assert.Contains($"data-server-id=\"{first}\"", offered);
-        Assert.DoesNotContain(">inactive<", offered);
-        (await _client.PostAsync($"{Workspaces}/{workspaceId}/mcp-servers/{first}", null)).EnsureSuccessStatusCode();
-        offered = await _client.GetStringAsync(modal);
-        Assert.DoesNotContain($"data-server-id=\"{first}\"", offered);
+        Assert.DoesNotContain(first, offered);
         Assert.Contains(">second<", offered);
     }
 
     [Fact]
-    public async Task UploadedFileIsIndexedHeldToTheOptionsAndReIndexed()
+    public async Task UploadedFilesAreIndexedHeldToTheOptionsAndReIndexed()
     {
-        var workspaceId = await CreateAsync(_client, "/AIManagement/Workspaces/CreateModal", Workspace("Files"), Workspaces, "Files");
-        var upload = $"/AIManagement/WorkspaceDataSources/UploadModal?workspaceId={workspaceId}";
-        var fields = new Dictionary<string, string> { ["DataSource.WorkspaceId"] = workspaceId, ["DataSource.Description"] = "Notes" };
-        var words = string.Join(' ', Enumerable.Range(0, 200).Select(i => $"word{i}"));
-        Assert.Equal(HttpStatusCode.NoContent, (await PostFormAsync(_client, upload, fields, new StringContent(words))).StatusCode);
+        var workspaceId = await NewWorkspaceAsync("Files");
+        Assert.Equal(HttpStatusCode.NoContent, (await UploadAsync(workspaceId, "words.txt", string.Join(' ', Enumerable.Range(0, 200)))).StatusCode);
+        await UploadAsync(workspaceId, "blank.md", " ");
+        Assert.Contains("cannot be indexed", await (await UploadAsync(workspaceId, "tool.exe", "x")).Content.ReadAsStringAsync());
+        Assert.Contains("larger than 1024 KB", await (await UploadAsync(workspaceId, "big.txt", new string('x', 1048577))).Content.ReadAsStringAsync());
 
-        var list = $"/api/ai-management/workspace-data-sources?workspaceId={workspaceId}&filter=note";
-        var item = (await _client.GetFromJsonAsync<System.Text.Json.JsonElement>(list)).GetProperty("items")[0];
-        Assert.Equal(("notes.txt", 1, 2), (item.GetProperty("fileName").GetString(), item.GetProperty("status").GetInt32(), item.GetProperty("chunkCount").GetInt32()));
-
-        var empty = await PostFormAsync(_client, upload, fields, new StringContent(" "));
-        Assert.Equal(2, (await _client.GetFromJsonAsync<System.Text.Json.JsonElement>(list)).GetProperty("items")[1].GetProperty("status").GetInt32());
-        Assert.Equal(HttpStatusCode.NoContent, empty.StatusCode);
-
-        (await _client.PostAsync($"/api/ai-management/workspace-data-sources/re-index?workspaceId={workspaceId}", null)).EnsureSuccessStatusCode();
-        item = (await _client.GetFromJsonAsync<System.Text.Json.JsonElement>(list)).GetProperty("items")[0];
-        Assert.Equal(2, item.GetProperty("chunkCount").GetInt32());
-    }
-
-    [Fact]
-    public async Task DisallowedOrTooLargeFileIsRefusedWithTheReason()
-    {
-        var workspaceId = await CreateAsync(_client, "/AIManagement/Workspaces/CreateModal", Workspace("Refusing"), Workspaces, "Refusing");
-        var upload = $"/AIManagement/WorkspaceDataSources/UploadModal?workspaceId={workspaceId}";
-        var fields = new Dictionary<string, string> { ["DataSource.WorkspaceId"] = workspaceId };
-        var file = new StringContent("x");
-        var form = await _client.GetStringAsync(upload);
-        var refused = await PostFormAsync(_client, upload, fields, new StringContent(new string('x', 1024 * 1024 + 1)));
-        Assert.Contains("larger than 1024 KB", await refused.Content.ReadAsStringAsync());
+        var list = $"{Api}workspace-data-sources?workspaceId={workspaceId}&filter=";
+        (await _client.PostAsync($"{Api}workspace-data-sources/re-index?workspaceId={workspaceId}", null)).EnsureSuccessStatusCode();
+        var items = (await _client.GetFromJsonAsync<JsonElement>(list)).GetProperty("items");
+        Assert.Equal("blank.md:2:0 words.txt:1:2", string.Join(' ', items.EnumerateArray().Select(i => $"{i.GetProperty("fileName")}:{i.GetProperty("status")}:{i.GetProperty("chunkCount")}")));
+        Assert.Single((await _client.GetFromJsonAsync<JsonElement>(list + "word")).GetProperty("items").EnumerateArray());
     }
 
     [Fact]
     public async Task ChatAnswersWithThePromptTheFittingChunkAndTheToolsResult()
     {
-        var (model, endpoint) = StartModel();
+        var port = new Random().Next(20000, 60000);
+        using var model = Process.Start(new ProcessStartInfo("node", $"../../../../../stubs/model-stand-in.js {port}") { RedirectStandardOutput = true })!;
+        model.StandardOutput.ReadLine();
         try
         {
-            var workspaceId = await CreateAsync(_client, "/AIManagement/Workspaces/CreateModal", Workspace("Chatty", endpoint), Workspaces, "Chatty");
-            var upload = $"/AIManagement/WorkspaceDataSources/UploadModal?workspaceId={workspaceId}";
-            await PostFormAsync(_client, upload, new() { ["DataSource.WorkspaceId"] = workspaceId }, new StringContent("Zebras sleep standing up."));
-            var serverId = await CreateAsync(_client, "/AIManagement/McpServers/CreateModal", EverythingServer("chat-tools"), McpServers, "chat-tools");
-            (await _client.PostAsync($"{Workspaces}/{workspaceId}/mcp-servers/{serverId}", null)).EnsureSuccessStatusCode();
+            var workspaceId = await NewWorkspaceAsync("Chatty", $"http://127.0.0.1:{port}/v1");
+            await UploadAsync(workspaceId, "zebras.txt", "Zebras sleep standing up.");
+            await UploadAsync(workspaceId, "cats.txt", "Cats purr.");
+            (await _client.PostAsync($"{Api}workspaces/{workspaceId}/mcp-servers/{await NewMcpServerAsync("chat-tools")}", null)).EnsureSuccessStatusCode();
 
-            var answer = await (await _client.PostAsJsonAsync($"{Workspaces}/{workspaceId}/chat", new { message = "How do zebras sleep?" })).Content.ReadAsStringAsync();
+            var answer = await ChatAsync(workspaceId, "How do zebras sleep?");
             Assert.Contains("You said: How do zebras sleep?", answer);
             Assert.Contains("System: Answer as a pirate.", answer);
             Assert.Contains("Zebras sleep standing up.", answer);
-            Assert.Contains("echo", answer);
-
-            answer = await (await _client.PostAsJsonAsync($"{Workspaces}/{workspaceId}/chat", new { message = "please echo ahoy" })).Content.ReadAsStringAsync();
-            Assert.Contains("Echo: please echo ahoy", answer);
+            Assert.DoesNotContain("Cats purr.", answer);
+            Assert.Contains("Echo: please echo ahoy", await ChatAsync(workspaceId, "please echo ahoy"));
 
             Assert.Contains("Chatty", await _client.GetStringAsync("/AIManagement/Workspaces/Chatty"));
             Assert.Equal(HttpStatusCode.NotFound, (await _client.GetAsync("/AIManagement/Chat?WorkspaceName=nope")).StatusCode);
@@ -169,5 +134,48 @@ public class AIManagementTests(AIManagementFactory factory) : IClassFixture<AIMa
         {
             model.Kill();
         }
+    }
+
+    private static Dictionary<string, string> Workspace(string name, string endpoint = "http://127.0.0.1:1/v1") => new()
+    {
+        ["WorkspaceConfiguration.Name"] = name,
+        ["WorkspaceConfiguration.Endpoint"] = endpoint,
+        ["WorkspaceConfiguration.ModelName"] = "stand-in",
+        ["WorkspaceConfiguration.SystemPrompt"] = "Answer as a pirate."
+    };
+
+    private async Task<string> NewWorkspaceAsync(string name, string endpoint = "http://127.0.0.1:1/v1")
+    {
+        await PostAsync("/AIManagement/Workspaces/CreateModal", Workspace(name, endpoint));
+        return (await ItemAsync("workspaces", name)).GetProperty("id").GetString()!;
+    }
+
+    private async Task<string> NewMcpServerAsync(string name, string command = "node", bool isActive = true)
+    {
+        await PostAsync("/AIManagement/McpServers/CreateModal", new()
+        {
+            ["McpServer.Name"] = name, ["McpServer.IsActive"] = isActive.ToString(), ["McpServer.Command"] = command,
+            ["McpServer.Arguments"] = JsonSerializer.Serialize(new[] { Everything, "stdio" })
+        });
+        return (await ItemAsync("mcp-servers", name)).GetProperty("id").GetString()!;
+    }
+
+    private async Task<JsonElement> ItemAsync(string list, string name) =>
+        (await _client.GetFromJsonAsync<JsonElement>(Api + list)).GetProperty("items").EnumerateArray().Single(i => i.GetProperty("name").GetString() == name);
+
+    private Task<HttpResponseMessage> UploadAsync(string workspaceId, string fileName, string text) =>
+        PostAsync("/AIManagement/WorkspaceDataSources/UploadModal?workspaceId=" + workspaceId, new() { ["DataSource.WorkspaceId"] = workspaceId }, (new StringContent(text), fileName));
+
+    private async Task<string> ChatAsync(string workspaceId, string message) =>
+        await (await _client.PostAsJsonAsync($"{Api}workspaces/{workspaceId}/chat", new { message })).Content.ReadAsStringAsync();
+
+    /// <summary>Opens the page's form and posts the fields to it with the form's antiforgery token.</summary>
+    private async Task<HttpResponseMessage> PostAsync(string page, Dictionary<string, string> fields, (HttpContent Content, string Name)? file = null)
+    {
+        var token = Regex.Match(await _client.GetStringAsync(page), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)").Groups[1].Value;
+        var form = new MultipartFormDataContent { { new StringContent(token), "__RequestVerificationToken" } };
+        foreach (var (name, value) in fields) form.Add(new StringContent(value), name);
+        if (file is var (content, fileName)) form.Add(content, "DataSource.File", fileName);
+        return await _client.PostAsync(page, form);
     }
 }

@@ -40,6 +40,11 @@ public class McpServerDetailDto : McpServerDto
     public string? CustomAuthHeaderValue { get; set; }
 }
 
+/// <summary>
+/// Stdio takes Command, Arguments (a JSON array), WorkingDirectory and EnvironmentVariables (a JSON
+/// object); SSE and streamable HTTP take Endpoint and Headers (a JSON object). ApiKey auth sends
+/// "Authorization: Bearer {ApiKey}", CustomHeader the named header.
+/// </summary>
 public class McpServerCreateInput
 {
     [Required]
@@ -48,25 +53,12 @@ public class McpServerCreateInput
     public string? Description { get; set; }
     public McpServerTransportType TransportType { get; set; }
     public bool IsActive { get; set; } = true;
-
-    /// <summary>Stdio: the program to start.</summary>
     public string? Command { get; set; }
-
-    /// <summary>Stdio: a JSON array of strings.</summary>
     public string? Arguments { get; set; }
-
     public string? WorkingDirectory { get; set; }
-
-    /// <summary>Stdio: a JSON object of names and values.</summary>
     public string? EnvironmentVariables { get; set; }
-
-    /// <summary>SSE and streamable HTTP: the server's address.</summary>
     public string? Endpoint { get; set; }
-
-    /// <summary>SSE and streamable HTTP: a JSON object of header names and values.</summary>
     public string? Headers { get; set; }
-
-    /// <summary>ApiKey sends "Authorization: Bearer {ApiKey}"; CustomHeader sends the named header.</summary>
     public McpServerAuthType AuthType { get; set; }
     public string? ApiKey { get; set; }
     public string? CustomAuthHeaderName { get; set; }

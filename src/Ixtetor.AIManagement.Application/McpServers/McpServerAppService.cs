@@ -47,7 +47,7 @@ public class McpServerAppService(AIManagementDbContext db) : IMcpServerAppServic
         }
         catch (Exception e)
         {
-            throw new UserFriendlyException(e.Message);
+            throw new UserFriendlyException($"{e.Message} {e.InnerException?.Message}");
         }
     }
 

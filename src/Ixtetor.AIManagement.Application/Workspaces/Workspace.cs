@@ -9,7 +9,6 @@ public class Workspace
     public string ModelName { get; set; }
     public string? ApiKey { get; set; }
     public string? SystemPrompt { get; set; }
-    public List<WorkspaceMcpServer> McpServers { get; set; } = new();
 }
 
 /// <summary>An MCP server connected to a workspace: its tools are offered to the workspace's model.</summary>

@@ -37,11 +37,11 @@ public class WorkspaceAppService(AIManagementDbContext db, IStringLocalizer<AIMa
 
     public async Task ConnectMcpServerAsync(Guid id, Guid mcpServerId)
     {
-        var workspace = await db.Workspaces.Include(w => w.McpServers).FirstOrDefaultAsync(w => w.Id == id) ?? throw new EntityNotFoundException(typeof(Workspace), id);
+        await FindAsync(id);
         _ = await db.McpServers.FindAsync(mcpServerId) ?? throw new EntityNotFoundException(typeof(McpServer), mcpServerId);
-        if (workspace.McpServers.All(c => c.McpServerId != mcpServerId))
+        if (await db.WorkspaceMcpServers.FindAsync(id, mcpServerId) == null)
         {
-            workspace.McpServers.Add(new WorkspaceMcpServer { WorkspaceId = id, McpServerId = mcpServerId });
+            db.WorkspaceMcpServers.Add(new WorkspaceMcpServer { WorkspaceId = id, McpServerId = mcpServerId });
             await db.SaveChangesAsync();
         }
     }

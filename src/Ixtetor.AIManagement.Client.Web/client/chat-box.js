@@ -5,9 +5,11 @@ $(() => {
     const $messages = $box.find('#chat-messages');
     const $message = $box.find('#chat-message');
     const history = [];
-    const show = (role, text) => $('<div class="p-2 mb-2 rounded" style="white-space: pre-wrap;"></div>')
-        .addClass(role === 'user' ? 'bg-primary-subtle ms-5' : 'bg-body-secondary me-5')
-        .text(text).appendTo($messages);
+    const show = (role, text) => {
+        $('<div class="p-2 mb-2 rounded" style="white-space: pre-wrap;"></div>').addClass(role === 'user' ? 'bg-primary-subtle ms-5' : 'bg-body-secondary me-5')
+            .text(text).appendTo($messages);
+        $box[0].scrollIntoView(false);
+    };
 
     $box.find('#chat-form').on('submit', function (e) {
         e.preventDefault();

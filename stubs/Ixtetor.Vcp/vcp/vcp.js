@@ -11,7 +11,7 @@ vcp.noop = () => { };
 
 vcp.toast = (message, type) => {
     if (!$('#vcp-toasts').length) {
-        $('<div id="vcp-toasts" class="position-fixed top-0 end-0 p-3" style="z-index: 2000;"></div>').appendTo('body');
+        $('<div id="vcp-toasts" class="position-fixed bottom-0 end-0 p-3" style="z-index: 2000;"></div>').appendTo('body');
     }
     const $toast = $('<div class="alert shadow"></div>').addClass('alert-' + type).text(message).appendTo('#vcp-toasts');
     setTimeout(() => $toast.remove(), 5000);

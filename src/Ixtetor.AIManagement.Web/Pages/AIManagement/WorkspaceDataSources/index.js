@@ -10,7 +10,7 @@ $(() => {
             { title: l('FileName'), render: row => row.fileName },
             { title: l('Description'), render: row => row.description },
             { title: l('ContentType'), render: row => row.contentType },
-            { title: l('FileSize'), render: row => (row.fileSize / 1024).toFixed(1) + ' KB' },
+            { title: l('FileSize'), render: row => row.fileSize.toLocaleString() + ' B' },
             {
                 title: l('Status'), render: row => {
                     const status = ['Pending', 'Indexed', 'Failed'][row.status];
