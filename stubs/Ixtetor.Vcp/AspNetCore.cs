@@ -217,7 +217,7 @@ namespace Ixtetor.Vcp.UI.Navigation
             {
                 var granted = true;
                 foreach (var permission in item.RequiredPermissionNames) granted &= await authorizationService.IsGrantedAsync(permission);
-                await FilterAsync(item);
+                if (granted) await FilterAsync(item);
                 if (!granted || item.Items.Count == 0 && item.Url is null or "#") parent.Items.Remove(item);
             }
         }
