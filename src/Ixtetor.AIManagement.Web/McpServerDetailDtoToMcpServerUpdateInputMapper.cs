@@ -10,11 +10,11 @@ public class McpServerDetailDtoToMcpServerUpdateInputMapper : MapperBase<global:
     public override global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput Map(global::Ixtetor.AIManagement.McpServers.McpServerDetailDto source)
     {
         var destination = new global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput();
-        destination.Name = ((McpServerDto)source).Name;
-        destination.DisplayName = ((McpServerDto)source).DisplayName;
-        destination.Description = ((McpServerDto)source).Description;
-        destination.TransportType = ((McpServerDto)source).TransportType;
-        destination.IsActive = ((McpServerDto)source).IsActive;
+        destination.Name = source.Name;
+        destination.DisplayName = source.DisplayName;
+        destination.Description = source.Description;
+        destination.TransportType = source.TransportType;
+        destination.IsActive = source.IsActive;
         destination.Command = source.Command;
         destination.Arguments = source.Arguments;
         destination.WorkingDirectory = source.WorkingDirectory;
@@ -31,11 +31,11 @@ public class McpServerDetailDtoToMcpServerUpdateInputMapper : MapperBase<global:
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     public override void Map(global::Ixtetor.AIManagement.McpServers.McpServerDetailDto source, global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput destination)
     {
-        destination.Name = ((McpServerDto)source).Name;
-        destination.DisplayName = ((McpServerDto)source).DisplayName;
-        destination.Description = ((McpServerDto)source).Description;
-        destination.TransportType = ((McpServerDto)source).TransportType;
-        destination.IsActive = ((McpServerDto)source).IsActive;
+        destination.Name = source.Name;
+        destination.DisplayName = source.DisplayName;
+        destination.Description = source.Description;
+        destination.TransportType = source.TransportType;
+        destination.IsActive = source.IsActive;
         destination.Command = source.Command;
         destination.Arguments = source.Arguments;
         destination.WorkingDirectory = source.WorkingDirectory;
