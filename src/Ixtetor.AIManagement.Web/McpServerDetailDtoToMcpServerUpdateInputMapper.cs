@@ -4,12 +4,12 @@ using Ixtetor.Vcp.Mapperly;
 
 namespace Ixtetor.AIManagement.Web;
 
-public class McpServerDetailDtoToMcpServerUpdateInputMapper : MapperBase<global::Ixtetor.AIManagement.McpServers.McpServerDetailDto, global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput>
+public class McpServerDetailDtoToMcpServerUpdateInputMapper : MapperBase<McpServerDetailDto, McpServerUpdateInput>
 {
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
-    public override global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput Map(global::Ixtetor.AIManagement.McpServers.McpServerDetailDto source)
+    public override McpServerUpdateInput Map(McpServerDetailDto source)
     {
-        var destination = new global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput();
+        var destination = new McpServerUpdateInput();
         destination.Name = source.Name;
         destination.DisplayName = source.DisplayName;
         destination.Description = source.Description;
@@ -29,7 +29,7 @@ public class McpServerDetailDtoToMcpServerUpdateInputMapper : MapperBase<global:
     }
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
-    public override void Map(global::Ixtetor.AIManagement.McpServers.McpServerDetailDto source, global::Ixtetor.AIManagement.McpServers.McpServerUpdateInput destination)
+    public override void Map(McpServerDetailDto source, McpServerUpdateInput destination)
     {
         destination.Name = source.Name;
         destination.DisplayName = source.DisplayName;

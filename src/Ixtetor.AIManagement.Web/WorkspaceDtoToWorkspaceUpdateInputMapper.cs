@@ -5,16 +5,16 @@ using Ixtetor.AIManagement.Workspaces;
 namespace Ixtetor.AIManagement.Web
 {
     [Mapper]
-    public partial class WorkspaceDtoToWorkspaceUpdateInputMapper : MapperBase<global::Ixtetor.AIManagement.Workspaces.WorkspaceDto, global::Ixtetor.AIManagement.Workspaces.WorkspaceUpdateInput>
+    public partial class WorkspaceDtoToWorkspaceUpdateInputMapper : MapperBase<WorkspaceDto, WorkspaceUpdateInput>
     {
         /// <summary>
-        /// Creates a new <see cref="global::Ixtetor.AIManagement.Workspaces.WorkspaceUpdateInput"/> based on the given <paramref name="source"/>.
+        /// Creates a new <see cref="WorkspaceUpdateInput"/> based on the given <paramref name="source"/>.
         /// </summary>
-        public override partial global::Ixtetor.AIManagement.Workspaces.WorkspaceUpdateInput Map(global::Ixtetor.AIManagement.Workspaces.WorkspaceDto source);
+        public override partial WorkspaceUpdateInput Map(WorkspaceDto source);
 
         /// <summary>
-        /// Updates an existing <see cref="global::Ixtetor.AIManagement.Workspaces.WorkspaceUpdateInput"/> with the given <paramref name="source"/>.
+        /// Updates an existing <see cref="WorkspaceUpdateInput"/> with the given <paramref name="source"/>.
         /// </summary>
-        public override partial void Map(global::Ixtetor.AIManagement.Workspaces.WorkspaceDto source, global::Ixtetor.AIManagement.Workspaces.WorkspaceUpdateInput destination);
+        public override partial void Map(WorkspaceDto source, WorkspaceUpdateInput destination);
     }
 }
