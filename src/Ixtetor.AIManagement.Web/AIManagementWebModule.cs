@@ -1,8 +1,10 @@
 using Ixtetor.AIManagement.Client;
 using Ixtetor.AIManagement.Localization;
+using Ixtetor.AIManagement.WorkspaceDataSources;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
+using Microsoft.AspNetCore.Mvc.RazorPages;
 using Ixtetor.AIManagement.Web.Menus;
 using Ixtetor.Vcp;
 using Ixtetor.Vcp.Localization;
@@ -57,7 +59,7 @@ public class AIManagementWebModule : VcpModule
         {
             // This input type is left out of form-body binding for conventional controllers, so it
             // binds from its other sources instead.
-            options.ConventionalControllers.FormBodyBindingIgnoredTypes.Add(typeof(Ixtetor.AIManagement.WorkspaceDataSources.WorkspaceDataSourceCreateInput));
+            options.ConventionalControllers.FormBodyBindingIgnoredTypes.Add(typeof(WorkspaceDataSourceCreateInput));
         });
 
         Configure<VcpNavigationOptions>(options =>
@@ -74,7 +76,7 @@ public class AIManagementWebModule : VcpModule
         
         // Each page requires its named policy; the Chat page reuses the Playground policy, so
         // anyone allowed the playground also reaches chat.
-        Configure<Microsoft.AspNetCore.Mvc.RazorPages.RazorPagesOptions>(options =>
+        Configure<RazorPagesOptions>(options =>
         {
             options.Conventions.AuthorizePage("/AIManagement/Workspaces/Index", "AIManagement.Workspaces");
             options.Conventions.AuthorizePage("/AIManagement/Workspaces/CreateModal", "AIManagement.Workspaces.Create");
