@@ -26,8 +26,7 @@ public class EditModalModel(IMcpServerAppService appService) : AIManagementPageM
     public async Task OnGetAsync()
     {
         // The detail DTO is kept for display, while its mapped copy becomes the bound edit form.
-        var dto = await _mcpServerAppService.GetAsync(Id);
-        McpServerDetail = dto;
+        McpServerDetail = await _mcpServerAppService.GetAsync(Id);
         McpServer = ObjectMapper.Map<McpServerDetailDto, McpServerUpdateInput>(McpServerDetail);
     }
 

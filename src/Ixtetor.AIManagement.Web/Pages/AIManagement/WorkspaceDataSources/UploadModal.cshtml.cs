@@ -41,11 +41,9 @@ public class UploadModalModel : AIManagementPageModel
         // The stream is handed to RemoteStreamContent below together with the file's name, content
         // type and length, so the service receives the upload without it being buffered here
         // first.
-        var s = DataSource.File.OpenReadStream();
-
         var input = new WorkspaceDataSourceCreateInput() {
             File = new RemoteStreamContent(
-                s,
+                DataSource.File.OpenReadStream(),
                 DataSource.File.FileName,
                 DataSource.File.ContentType,
                 DataSource.File.Length,

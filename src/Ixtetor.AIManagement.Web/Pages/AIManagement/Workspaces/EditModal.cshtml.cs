@@ -24,8 +24,7 @@ public class EditModalModel : AIManagementPageModel
 
     public async Task OnGetAsync()
     {
-        var workspace = await _appService.GetAsync(Id).ConfigureAwait(false);
-        Workspace = workspace;
+        Workspace = await _appService.GetAsync(Id).ConfigureAwait(false);
         // Prefills the edit form from the current workspace using this module's Mapperly mapper.
         WorkspaceConfiguration = ObjectMapper.Map<WorkspaceDetailDto, WorkspaceUpdateInput>(Workspace);
     }
